@@ -157,7 +157,10 @@ namespace Tests
             Assert.False(db.ExeSQL("INSERT INTO NoSuchTable VALUES (1)"));
             Assert.Empty(db.ReturnDataSet("SELECT * FROM NoSuchTable", null).Rows);
             Assert.Equal(0, db.ReturnSqlResultCount("SELECT * FROM NoSuchTable"));
+            Assert.ThrowsAny<System.Exception>(() => db.ReturnDataTable("SELECT * FROM NoSuchTable"));
             Assert.True(db.ExeSQL("INSERT INTO TElectronClockInfo (Id) VALUES ('b')"));
+            Assert.ThrowsAny<System.Exception>(() => db.ReturnDataSet("SELECT * FROM NoSuchTable"));
+            Assert.Equal("b", db.ReturnDataTable("SELECT Id FROM TElectronClockInfo").Rows[0][0]);
         }
     }
 }

@@ -59,6 +59,12 @@ namespace Tests
         }
 
         [Fact]
+        public void SegmentWithUnknownCodeIsSentAsItStands()
+        {
+            Assert.Equal(new byte[] { 0x41, 0x5c, 0x46, 0x31, 0x32 }, Content("A\\F12"));
+        }
+
+        [Fact]
         public void WonSignPairIsRewrittenToBackslashCode()
         {
             Led5kstaticArea area = new Led5kstaticArea { text = "￦￦FO1" };

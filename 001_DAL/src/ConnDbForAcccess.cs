@@ -27,7 +27,8 @@ namespace DAL
         /// <summary>
         /// Shared by every helper and by derived classes; it stays closed between calls and each
         /// helper opens it at its start, and opening a connection that is already open throws, so
-        /// helpers cannot overlap on one instance.
+        /// helpers cannot overlap on one instance. The private reader helper leaves it open until
+        /// its reader is closed.
         /// </summary>
         protected System.Data.OleDb.OleDbConnection Connection;
 
@@ -211,8 +212,8 @@ namespace DAL
         {
             Connection.Open();
             System.Data.OleDb.OleDbCommand SQLCommand = new System.Data.OleDb.OleDbCommand(strSQL, Connection);
-            System.Data.OleDb.OleDbDataReader ObjReader = SQLCommand.ExecuteReader();
-            Connection.Close();
+            // The connection stays open for the reader and closes when the caller closes it.
+            System.Data.OleDb.OleDbDataReader ObjReader = SQLCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
             return ObjReader;
         }
         #endregion
@@ -228,8 +229,14 @@ namespace DAL
             Connection.Open();
             System.Data.DataSet DataSetObj = new System.Data.DataSet();
             System.Data.OleDb.OleDbDataAdapter ObjDataAdapter = new System.Data.OleDb.OleDbDataAdapter(strSQL, Connection);
-            ObjDataAdapter.Fill(DataSetObj, "objDataSet");
-            Connection.Close();
+            try
+            {
+                ObjDataAdapter.Fill(DataSetObj, "objDataSet");
+            }
+            finally
+            {
+                Connection.Close();
+            }
             return DataSetObj;
         }
         #endregion
@@ -246,8 +253,14 @@ namespace DAL
             Connection.Open();
             System.Data.DataSet DataSetObj = new System.Data.DataSet();
             System.Data.OleDb.OleDbDataAdapter ObjDataAdapter = new System.Data.OleDb.OleDbDataAdapter(strSQL, Connection);
-            ObjDataAdapter.Fill(DataSetObj, "objDataSet");
-            Connection.Close();
+            try
+            {
+                ObjDataAdapter.Fill(DataSetObj, "objDataSet");
+            }
+            finally
+            {
+                Connection.Close();
+            }
             // The DataSet holds only the table just filled, so Tables[0] is the objDataSet result.
             return DataSetObj.Tables[0];
 

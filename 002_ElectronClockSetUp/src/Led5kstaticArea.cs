@@ -227,6 +227,21 @@ namespace ElectronClockSetUp
                             dataLen += byte2.Length;
                         }
                     }
+                    else
+                    {
+                        // Any other code, such as a time variable, goes out as it stands: 0x5c
+                        // and the whole segment in the default code page, leaving the mode as it
+                        // was.
+                        var bytes = Encoding.Default.GetBytes(areaSplit[i]);
+                        var byte2 = new byte[bytes.Length + 1];
+                        byte2[0] = 0x5c;
+                        for (int j = 0; j < bytes.Length; j++)
+                        {
+                            byte2[j + 1] = bytes[j];
+                        }
+                        areaData.Add(byte2);
+                        dataLen += byte2.Length;
+                    }
                 }
                 else if (i > 0)
                 {
@@ -465,6 +480,18 @@ namespace ElectronClockSetUp
                             areaData.Add(byte2);
                             dataLen += byte2.Length;
                         }
+                    }
+                    else
+                    {
+                        var bytes = Encoding.Default.GetBytes(areaSplit[i]);
+                        var byte2 = new byte[bytes.Length + 1];
+                        byte2[0] = 0x5c;
+                        for (int j = 0; j < bytes.Length; j++)
+                        {
+                            byte2[j + 1] = bytes[j];
+                        }
+                        areaData.Add(byte2);
+                        dataLen += byte2.Length;
                     }
                 }
                 else if (i > 0)

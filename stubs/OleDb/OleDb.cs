@@ -125,6 +125,11 @@ namespace System.Data.OleDb
             return new OleDbDataReader(ToSqlite().ExecuteReader());
         }
 
+        public OleDbDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            return new OleDbDataReader(ToSqlite().ExecuteReader(behavior));
+        }
+
         /// <summary>
         /// The same statement in SQLite's words, with the k-th placeholder bound to Parameters[k]
         /// whatever the names; a placeholder without a value throws, as OleDb's does.
