@@ -1,5 +1,5 @@
 /*
- * Stand-in for the System.Data.OleDb members that 001_DAL calls, compiled into DAL in place of
+ * Stand-in for the System.Data.OleDb members that DAL calls, compiled into DAL in place of
  * Mono's OleDb (which throws NotImplementedException) and of the Access database engine, which
  * can't be had here. The work is handed to Mono.Data.Sqlite on the file that the connection
  * string's Data Source names. DAL's Access SQL runs as it stands: SELECT TOP n becomes SQLite's
