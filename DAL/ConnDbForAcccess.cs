@@ -213,8 +213,7 @@ namespace DAL
             Connection.Open();
             System.Data.OleDb.OleDbCommand SQLCommand = new System.Data.OleDb.OleDbCommand(strSQL, Connection);
             // The connection stays open for the reader and closes when the caller closes it.
-            System.Data.OleDb.OleDbDataReader ObjReader = SQLCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
-            return ObjReader;
+            return SQLCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
         }
         #endregion
 
@@ -283,7 +282,6 @@ namespace DAL
             try
             {
                 Connection.Open();
-                System.Data.DataSet DataSetObj = new System.Data.DataSet();
                 System.Data.OleDb.OleDbCommand sqlCom = new System.Data.OleDb.OleDbCommand(strSQL,Connection);
                 if (param != null)
                 {

@@ -93,7 +93,6 @@ namespace DAL
             StringBuilder QueryConditions = new StringBuilder();
             List<OleDbParameter> param = new List<OleDbParameter>();
             StringBuilder condition = new StringBuilder();
-            object[] obj;
             // 1=1 lets every filter begin with AND, and keeps a WHERE in place for callers that
             // append their own AND join even when no filter is set.
             QueryConditions.Append(" WHERE 1=1 ");
@@ -151,8 +150,7 @@ namespace DAL
             }
 
             // Callers cast the second element back to List<OleDbParameter>.
-            obj = new object[] { QueryConditions.ToString(), param };
-            return obj;
+            return new object[] { QueryConditions.ToString(), param };
         }
         /// <summary>
         /// 将逗号分隔的Id列表转换为参数占位符
@@ -239,7 +237,6 @@ namespace DAL
         public bool DelElectronClockInfo(ElectronClockInfoModel Model)
         {
             string[] strSql = new string[2];
-            object[] obj = GetCondition(Model);
             List<OleDbParameter> idParam = new List<OleDbParameter>();
             // Deletion goes by ArrayId alone; one parameter array serves both statements because
             // both carry the identical IN list.
@@ -261,7 +258,6 @@ namespace DAL
         public bool UElectronClockInfo(ElectronClockInfoModel Model)
         {
             string[] strSql = new string[2];
-            object[] obj = GetCondition(Model);
             // Besides saving the settings, the edit resets the clock's state to IsUpdate 1 and
             // IsSuccess 1, which the list shows as in progress and failed, and renews UpTime.
             strSql[0] = string.Format(@"UPDATE TElectronClockInfo SET [Place]=@Place,[IpAddress] =@IpAddress,[ShowType] =@ShowType,[CustomInfo]=@CustomInfo,[ShowMode]=@ShowMode,[RunSpeed]=@RunSpeed,[StopTime]=@StopTime
@@ -298,7 +294,6 @@ namespace DAL
         public bool UMuchElectronClockInfo(ElectronClockInfoModel Model)
         {
             string[] strSql = new string[2];
-            object[] obj = GetCondition(Model);
             List<OleDbParameter> idParam = new List<OleDbParameter>();
             string inIds = GetInParameters(Model.ArrayId, "@ArrayId", idParam);
             // Applies the same display settings to every Id in ArrayId, leaving Place and
