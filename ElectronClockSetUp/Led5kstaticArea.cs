@@ -54,11 +54,11 @@ namespace ElectronClockSetUp
             int dataLen = 0;
             // Only the ends of the whole text are trimmed, so leading and trailing whitespace is
             // not sent while spaces inside segments are kept.
-            string ss = text.Trim();
+            string trimmedText = text.Trim();
             // Split removes the backslashes; each segment after the first is a control code
             // followed by its text, and the branches below put the backslash back as the byte
             // 0x5c.
-            string[] areaSplit = ss.Split('\\');
+            string[] areaSplit = trimmedText.Split('\\');
             // Mode carried from segment to segment: an FK segment sets it to 1 and FE, FO, WF or
             // WC sets it back to 0. While it is 1, the text after a C, D, B, T or n code goes out
             // as two-byte characters instead of in the default code page.
@@ -269,7 +269,7 @@ namespace ElectronClockSetUp
             
             // dataLen is the sum of all chunk lengths, so the chunks fill this buffer with no
             // spare bytes.
-            byte[] converter = new byte[dataLen];
+            byte[] content = new byte[dataLen];
             int dataCount = 0;
             // Copies chunks in the order they were added, each at the running offset dataCount;
             // the first-chunk branch does the same thing while the offset is still 0.
@@ -279,7 +279,7 @@ namespace ElectronClockSetUp
                 {
                     for (int j = 0; j < areaData[i].Length; j++)
                     {
-                        converter[0 + j] = areaData[i][j];
+                        content[0 + j] = areaData[i][j];
                     }
                     dataCount = dataCount +areaData[i].Length;
                 }
@@ -287,25 +287,25 @@ namespace ElectronClockSetUp
                 {
                     for (int j = 0; j < areaData[i].Length; j++)
                     {
-                        converter[dataCount + j] = areaData[i][j];
+                        content[dataCount + j] = areaData[i][j];
                     }
                     dataCount = dataCount + areaData[i].Length;
                 }
             }
             //实际节目数据+节目头+4长度
-            int areaLen = converter.Length + headerSize + 4;
+            int areaLen = content.Length + headerSize + 4;
             // Must be set before StructureToPtr below, or the header copied into the packet would
             // carry an old content size.
-            header.DataLen = converter.Length;
+            header.DataLen = content.Length;
 
             //最后整体数据
-            byte[] arealData = new byte[areaLen];
+            byte[] packet = new byte[areaLen];
             // BitConverter writes the int in the machine's byte order, which is little-endian on
             // Windows; the value counts its own four bytes as well as the header and content.
-            byte[] arealLenArray = BitConverter.GetBytes(areaLen);
-            arealLenArray.CopyTo(arealData, 0);
+            byte[] areaLenArray = BitConverter.GetBytes(areaLen);
+            areaLenArray.CopyTo(packet, 0);
             // The header starts at offset 4, straight after the length prefix.
-            int startAddress = arealLenArray.Length;
+            int startAddress = areaLenArray.Length;
 
             //把节目抬头转成Byte数组
             IntPtr ptr = Marshal.AllocHGlobal(headerSize);
@@ -313,13 +313,13 @@ namespace ElectronClockSetUp
             // because the newly allocated block holds no earlier structure to release.
             Marshal.StructureToPtr(header, ptr, false);
             // Copies exactly headerSize bytes of that layout into the packet at offset 4.
-            Marshal.Copy(ptr, arealData, startAddress, headerSize);
+            Marshal.Copy(ptr, packet, startAddress, headerSize);
             // The unmanaged block is released once its bytes have been copied.
             Marshal.FreeHGlobal(ptr);
 
             // The content fills the rest of the array, from offset 4 + headerSize to the end.
-            converter.CopyTo(arealData, startAddress + headerSize);
-            return arealData;
+            content.CopyTo(packet, startAddress + headerSize);
+            return packet;
 
         }
 
@@ -341,8 +341,8 @@ namespace ElectronClockSetUp
             List<byte[]> areaData = new List<byte[]>();
             // Ends up as the content size the packet would have.
             int dataLen = 0;
-            string ss = text.Trim();
-            string[] areaSplit = ss.Split('\\');
+            string trimmedText = text.Trim();
+            string[] areaSplit = trimmedText.Split('\\');
             int pageType = 0;
 
             // Every branch in this loop matches AreaToByteArray, so each segment adds the same
@@ -514,7 +514,7 @@ namespace ElectronClockSetUp
                 }
             }
 
-            byte[] converter = new byte[dataLen];
+            byte[] content = new byte[dataLen];
             int dataCount = 0;
             for (int i = 0; i < areaData.Count(); i++)
             {
@@ -522,7 +522,7 @@ namespace ElectronClockSetUp
                 {
                     for (int j = 0; j < areaData[i].Length; j++)
                     {
-                        converter[0 + j] = areaData[i][j];
+                        content[0 + j] = areaData[i][j];
                     }
                     dataCount = dataCount + areaData[i].Length;
                 }
@@ -530,14 +530,14 @@ namespace ElectronClockSetUp
                 {
                     for (int j = 0; j < areaData[i].Length; j++)
                     {
-                        converter[dataCount + j] = areaData[i][j];
+                        content[dataCount + j] = areaData[i][j];
                     }
                     dataCount = dataCount + areaData[i].Length;
                 }
             }
            
             //实际节目数据+节目头+4长度
-            int areaLen = converter.Length + headerSize + 4;
+            int areaLen = content.Length + headerSize + 4;
             // For "Hi\FK001AB\nC" this is 16 + headerSize + 4.
             return areaLen;
 
