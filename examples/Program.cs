@@ -1,5 +1,5 @@
 /*
- * Example caller: runs each job once through ElectronClockInfoBLL on the ElectronClock.accdb
+ * Example caller: runs each call of ElectronClockInfoBLL once on the ElectronClock.accdb
  * beside this program, packs an LED display area, and prints every result.
  */
 using System;
