@@ -249,19 +249,8 @@ namespace DAL
         /// <returns></returns>
         public System.Data.DataTable ReturnDataTable(string strSQL)
         {
-            Connection.Open();
-            System.Data.DataSet DataSetObj = new System.Data.DataSet();
-            System.Data.OleDb.OleDbDataAdapter ObjDataAdapter = new System.Data.OleDb.OleDbDataAdapter(strSQL, Connection);
-            try
-            {
-                ObjDataAdapter.Fill(DataSetObj, "objDataSet");
-            }
-            finally
-            {
-                Connection.Close();
-            }
             // The DataSet holds only the table just filled, so Tables[0] is the objDataSet result.
-            return DataSetObj.Tables[0];
+            return ReturnDataSet(strSQL).Tables[0];
 
         }
         #endregion
